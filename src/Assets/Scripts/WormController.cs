@@ -1,0 +1,112 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class WormController : MonoBehaviour
+{
+    AudioSource aud;
+    GameManager Manager;
+
+    float timer,deadTimer;
+    public float speed = 2f;
+    public float AttackDelay = 1f;
+    public float Damage = 50f;
+
+    Animator anim;
+    
+    GameObject[] target = new GameObject [4];
+    NavMeshAgent nav;
+    int num, sort, cout;
+
+    public bool dead;
+    bool attack, deadCheck;
+
+
+    void Start()
+    {
+        aud = GetComponent<AudioSource>();
+        dead = false;
+        Manager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+        nav = GetComponent<NavMeshAgent>();
+        nav.speed = speed;
+        target = GameObject.FindGameObjectsWithTag("Fruit");
+        cout = target.Length;
+        num = Random.Range(0, cout);
+        anim = GetComponent<Animator>();
+    }
+
+    void Update()
+    {
+        if (!deadCheck)
+        {
+            if (!attack)
+            {
+                if (target[num] != null)
+                {
+                    nav.destination = target[num].transform.position;
+                }
+                else
+                {
+                    newTarget();
+                }
+            }
+            else {
+                setAttack();
+                timer += Time.deltaTime;
+                if(timer >= AttackDelay)
+                {
+                    Manager.DamageHealth(Damage);
+                    timer = 0;
+
+                }
+                    
+                }
+        }
+        else
+        {
+            deadTimer += Time.deltaTime;
+            if (deadTimer > 0.5f) {
+                dead = true;
+            }
+        }
+       
+    
+    }
+
+    void setAttack()
+    {
+        anim.SetBool("Attack", true);
+    }
+
+    void newTarget()
+    {
+        target = GameObject.FindGameObjectsWithTag("Fruit");
+        cout = target.Length;
+        num = Random.Range(0, cout);
+    }
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.tag == "baseball")
+        {
+            nav.SetDestination(transform.position);
+            nav.Stop();
+            deadCheck = true;
+            anim.SetBool("Dead", true);
+            aud.Play();
+            Destroy(gameObject, 5f);
+        }
+        if (other.tag == "Fruit")
+        {
+            attack = true;
+            nav.SetDestination(transform.position);
+            nav.Stop();
+        }
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (other.tag == "Fruit")
+        {
+            attack = false;
+        }
+    }
+}
