@@ -1,0 +1,4 @@
+using Xunit;
+
+// The stand-in engine's state is global: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
