@@ -164,8 +164,6 @@ namespace UnityEngine {
             due.Clear();
             Physics.touching.Clear();
             Time.timeScale = 1f;
-            Cursor.lockState = CursorLockMode.None;
-            Cursor.visible = true;
             Input.Clear();
             load = 0;
             Frame();
