@@ -78,7 +78,7 @@ public class CameraController : MonoBehaviour {
         }
 	}
 
-    void LatedUpdate()
+    void LateUpdate()
     {
         cam.LookAt(target);
     }

@@ -77,7 +77,7 @@ public class CameraController2 : MonoBehaviour {
         }
     }
 
-    void LatedUpdate()
+    void LateUpdate()
     {
         cam.LookAt(target);
     }

@@ -48,13 +48,13 @@ public class GameManager : MonoBehaviour {
         Menu = GameObject.FindGameObjectWithTag("Menu").GetComponent<MainMenu>();
         twoPlayer = Menu.twoPlayer;
         Time.timeScale = 1f;
-        players = GameObject.FindGameObjectsWithTag("Player").Length + GameObject.FindGameObjectsWithTag("Player2").Length;
         if (twoPlayer) {
             player2.gameObject.SetActive(true);
             camforPlayer2.gameObject.SetActive(true);
             camforPlayer1.GetComponent<CameraController>().setVelocity();
             camforPlayer2.GetComponent<CameraController2>().setVelocity();
         }
+        players = GameObject.FindGameObjectsWithTag("Player").Length + GameObject.FindGameObjectsWithTag("Player2").Length;
         timer = 0f;
         spawnTime /= players;
         print("Times to spawn: " + spawnTime);

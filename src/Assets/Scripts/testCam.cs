@@ -45,7 +45,7 @@ public class testCam : MonoBehaviour
 	}
 
 
-	void LatedUpdate ()
+	void LateUpdate ()
 	{
 		x += Input.GetAxis ("Mouse X") * XSensitivity;
 		y -= Input.GetAxis ("Mouse Y") * YSensitivity;
