@@ -143,11 +143,21 @@ public class Jobs
     public void WormWalksToAFruitAndEatsTheRitual()
     {
         GameManager game = Round("single");
-        GameObject worm = Worm(5f, 0f, 2f);
+        GameObject worm = Worm(0f, 8f, 2f);
+        Scenes.Play("");
+        // The side of the fruit that the worm does not aim at, but meets on its way.
+        float side = -Math.Sign(worm.GetComponent<NavMeshAgent>().destination.x);
+        worm.transform.position = new Vector3(5f * side, 0f, 0f);
         Scenes.Play("150:");
-        Assert.InRange(worm.transform.position.x, 3.9f, 4f);
+        Assert.InRange(worm.transform.position.x * side, 3.9f, 4f);
         Assert.Equal(900f, game.RitualHealth);
         Assert.Equal("900", game.RitualText.text);
+        worm.transform.position = new Vector3(8f * side, 0f, 0f);
+        Scenes.Play("150:");
+        Assert.InRange(worm.transform.position.x * side, 3.9f, 4f);
+        UnityEngine.Object.Destroy(GameObject.FindGameObjectsWithTag("Fruit").First(f => f.transform.position.x * side > 0f));
+        Scenes.Play("300:");
+        Assert.InRange(worm.transform.position.x * side, -2.1f, -2f);
     }
 
     [Fact]
@@ -165,6 +175,7 @@ public class Jobs
         Scenes.Play("Space");
         Scenes.Play("");
         Assert.Equal(0, Engine.scene);
+        Assert.Single(GameObject.FindGameObjectsWithTag("Menu"));
         Scenes.Play("single");
         Assert.False(Game().gameOver);
         Assert.Equal(1f, Time.timeScale);
@@ -300,9 +311,13 @@ public class Jobs
     {
         GameManager game = Round("single", true);
         Transform eye = GameObject.FindGameObjectWithTag("MainCamera").transform;
-        Scenes.Play("50:Vertical=1, Mouse X=30");
+        Scenes.Play("50:Vertical=1");
         Vector3 p = game.player1.transform.position;
         Assert.Equal(new Vector3(p.x, p.y + 4f, p.z - 3f), eye.position);
+        AssertLooksAt(eye, game.player1.transform);
+        Scenes.Play("Mouse X=45");
+        Assert.InRange(eye.position.x - p.x, -3.01f, -2.99f);
+        Assert.InRange(eye.position.z - p.z, -0.01f, 0.01f);
         AssertLooksAt(eye, game.player1.transform);
         Scenes.Play("Escape");
         Scenes.Play("");

@@ -47,6 +47,8 @@ namespace UnityEngine {
         public void SetDestination(Vector3 target) { destination = target; }
 
         public void Stop() { stopped = true; }
+
+        public void Resume() { stopped = false; }
     }
 
     public static class Physics {

@@ -4,8 +4,14 @@ using UnityEngine.SceneManagement;
 public class MainMenu : MonoBehaviour
 {
     public bool twoPlayer;
+    static MainMenu current;
     void Awake()
     {
+        if (current != null)
+        {
+            Destroy(current.gameObject);
+        }
+        current = this;
         DontDestroyOnLoad(this.transform.gameObject);
         Cursor.visible = true;
     }

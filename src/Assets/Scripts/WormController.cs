@@ -49,6 +49,11 @@ public class WormController : MonoBehaviour
                     newTarget();
                 }
             }
+            else if (target[num] == null)
+            {
+                attack = false;
+                nav.Resume();
+            }
             else {
                 setAttack();
                 timer += Time.deltaTime;
@@ -97,6 +102,7 @@ public class WormController : MonoBehaviour
         if (other.tag == "Fruit")
         {
             attack = true;
+            target[num] = other.gameObject;
             nav.SetDestination(transform.position);
             nav.Stop();
         }
@@ -107,6 +113,7 @@ public class WormController : MonoBehaviour
         if (other.tag == "Fruit")
         {
             attack = false;
+            nav.Resume();
         }
     }
 }

@@ -51,12 +51,12 @@ public class testCam : MonoBehaviour
 		y -= Input.GetAxis ("Mouse Y") * YSensitivity;
 
 		Quaternion rotation = Quaternion.Euler (y, x, 0.0f);
-		Vector3 negDistance = new Vector3 (0.0f, 0.0f, -IdleDistance );
+		Vector3 negDistance = new Vector3 (0.0f, height, -IdleDistance );
 		Vector3 position = rotation * negDistance + player.position;
 		
 		transform.rotation = rotation;
 		transform.position = position;
-		CameraSetup();
+		mytransform.LookAt (player);
 	}
 	public void CameraSetup(){
 		mytransform.position = new Vector3 (player.position.x, player.position.y + height , player.position.z+(-IdleDistance)  );
