@@ -83,7 +83,7 @@ public class CameraController : MonoBehaviour {
         cam.LookAt(target);
     }
 
-	public void setVelocity(){
+	public void setSplitView(){
 		setView = true;
 	}
 }

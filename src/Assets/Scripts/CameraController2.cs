@@ -82,7 +82,7 @@ public class CameraController2 : MonoBehaviour {
         cam.LookAt(target);
     }
 
-	public void setVelocity(){
+	public void setSplitView(){
 		setView = true;
 	}
 }

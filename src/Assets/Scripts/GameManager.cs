@@ -51,8 +51,8 @@ public class GameManager : MonoBehaviour {
         if (twoPlayer) {
             player2.gameObject.SetActive(true);
             camforPlayer2.gameObject.SetActive(true);
-            camforPlayer1.GetComponent<CameraController>().setVelocity();
-            camforPlayer2.GetComponent<CameraController2>().setVelocity();
+            camforPlayer1.GetComponent<CameraController>().setSplitView();
+            camforPlayer2.GetComponent<CameraController2>().setSplitView();
         }
         players = GameObject.FindGameObjectsWithTag("Player").Length + GameObject.FindGameObjectsWithTag("Player2").Length;
         timer = 0f;
