@@ -15,7 +15,7 @@ public class WormController : MonoBehaviour
     
     GameObject[] target = new GameObject [4];
     NavMeshAgent nav;
-    int num, sort, cout;
+    int num, sort, count;
 
     public bool dead;
     bool attack, deadCheck;
@@ -29,8 +29,8 @@ public class WormController : MonoBehaviour
         nav = GetComponent<NavMeshAgent>();
         nav.speed = speed;
         target = GameObject.FindGameObjectsWithTag("Fruit");
-        cout = target.Length;
-        num = Random.Range(0, cout);
+        count = target.Length;
+        num = Random.Range(0, count);
         anim = GetComponent<Animator>();
     }
 
@@ -85,8 +85,8 @@ public class WormController : MonoBehaviour
     void newTarget()
     {
         target = GameObject.FindGameObjectsWithTag("Fruit");
-        cout = target.Length;
-        num = Random.Range(0, cout);
+        count = target.Length;
+        num = Random.Range(0, count);
     }
     void OnTriggerEnter(Collider other)
     {
