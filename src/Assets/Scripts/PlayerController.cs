@@ -80,7 +80,7 @@ public class PlayerController : MonoBehaviour {
                 attacking = false;
                 attacktimer = 0;
 
-                controller.Move(new Vector3(0, 0, 0));
+                controller.Move(Vector3.zero);
             }
                         
         }

@@ -157,7 +157,7 @@ public class PlayerController2 : MonoBehaviour {
                         attacking = false;
                         attacktimer = 0;
                         countHit = 0;
-                        controller.Move(new Vector3(0, 0, 0));
+                        controller.Move(Vector3.zero);
                     }
 
                 }
@@ -266,7 +266,7 @@ public class PlayerController2 : MonoBehaviour {
                         attacking = false;
                         attacktimer = 0;
                         countHit = 0;
-                        controller.Move(new Vector3(0, 0, 0));
+                        controller.Move(Vector3.zero);
                     }
 
                 }
