@@ -54,7 +54,6 @@ public class testCam : MonoBehaviour
 		Vector3 negDistance = new Vector3 (0.0f, height, -IdleDistance );
 		Vector3 position = rotation * negDistance + player.position;
 		
-		transform.rotation = rotation;
 		transform.position = position;
 		mytransform.LookAt (player);
 	}
